@@ -185,7 +185,7 @@ public class FacebookManager : MonoBehaviour
         // If there's an error
         if (data.ContainsKey("error"))
         {
-            if (((Hashtable)data["error"]).ContainsKey("message"))
+            if (data["error"] is Hashtable && ((Hashtable)data["error"]).ContainsKey("message"))
             {
                 requestFailed((string)((Hashtable)data["error"])["message"]);
             }
@@ -222,8 +222,8 @@ public class FacebookManager : MonoBehaviour
             // Birthday
             if (data.ContainsKey("birthday") && data["birthday"] is string)
             {
-               // DateTime.Parse reads the text using the current culture's date format.
-               userData.Birthday = DateTime.Parse((String)data["birthday"]);
+               // DateTime.Parse reads the text in the invariant culture, month first, whatever the device's culture.
+               userData.Birthday = DateTime.Parse((String)data["birthday"], System.Globalization.CultureInfo.InvariantCulture);
             }
             // Email
             if (data.ContainsKey("email") && data["email"] is string)
@@ -259,7 +259,7 @@ public class FacebookManager : MonoBehaviour
         if (obj is Hashtable && ((Hashtable)obj).ContainsKey("error"))
         {
             Hashtable data = (Hashtable)obj;
-            if (((Hashtable)data["error"]).ContainsKey("message"))
+            if (data["error"] is Hashtable && ((Hashtable)data["error"]).ContainsKey("message"))
             {
                 requestFailed((string)((Hashtable)data["error"])["message"]);
             }

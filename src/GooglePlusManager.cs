@@ -141,7 +141,7 @@ public class GooglePlusManager : MonoBehaviour
 		
 		if (userResponse.ContainsKey("error"))
 		{
-			if (((Hashtable)userResponse["error"]).ContainsKey("message"))
+			if (userResponse["error"] is Hashtable && ((Hashtable)userResponse["error"]).ContainsKey("message"))
 			{
 				requestFailed ((string)((Hashtable)userResponse["error"])["message"]);
 			} else {
@@ -177,7 +177,7 @@ public class GooglePlusManager : MonoBehaviour
 		{
 			// DateTime.Parse throws on text it can't read, which ends this callback before any
 			// event fires.
-			socialUser.Birthday = DateTime.Parse((string)userResponse["birthday"]);
+			socialUser.Birthday = DateTime.Parse((string)userResponse["birthday"], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		
 		if (userResponse.ContainsKey ("email") && userResponse["email"] is string)
@@ -221,7 +221,7 @@ public class GooglePlusManager : MonoBehaviour
 		if (parsedResponse is Hashtable && ((Hashtable)parsedResponse).ContainsKey("error"))
 		{
 			Hashtable responseHash = (Hashtable)parsedResponse;
-			if (((Hashtable)responseHash["error"]).ContainsKey("message"))
+			if (responseHash["error"] is Hashtable && ((Hashtable)responseHash["error"]).ContainsKey("message"))
 			{
 				requestFailed ((string)((Hashtable)responseHash["error"])["message"]);
 			} else {

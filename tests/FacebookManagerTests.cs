@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 public class FacebookManagerTests : ManagerTest<FacebookManager>
@@ -28,6 +29,13 @@ public class FacebookManagerTests : ManagerTest<FacebookManager>
             new[] { User.Id, User.Name, User.Gender, User.Username, User.Email, User.Location, User.LocationId });
         Assert.Equal(new DateTime(1990, 5, 17), User.Birthday);
         Assert.Equal(new[] { "requestFailedEvent: expired", "requestFailedEvent: Couldn't retrieve user info..." }, Events);
+
+        // The service sends month-first birthdays, which a day-first device must read the same.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        Send("requestUserData", """{"birthday":"05/17/1990"}""");
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(new DateTime(1990, 5, 17), User.Birthday);
     }
 
     [Fact]

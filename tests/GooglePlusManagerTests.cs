@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 public class GooglePlusManagerTests : ManagerTest<GooglePlusManager>
@@ -34,6 +35,13 @@ public class GooglePlusManagerTests : ManagerTest<GooglePlusManager>
         Assert.Equal(new DateTime(1990, 5, 17), User.Birthday);
         Assert.Equal(new[] { "100", "Bo", "http://example.org/b.jpg?sz=128" }, new[] { Friends[0].Id, Friends[0].Name, Friends[0].Picture128 });
         Assert.Equal(new[] { "requestFailedEvent: expired", "requestFailedEvent: Couldn't retrieve user info...", "requestFailedEvent: Couldn't retrieve user friends list..." }, Events);
+
+        // A month-first birthday reads the same on a day-first device.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        Send("OnRetrieveUserInfo", """{"birthday":"05/17/1990"}""");
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(new DateTime(1990, 5, 17), User.Birthday);
     }
 }
 
