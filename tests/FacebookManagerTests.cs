@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Xunit;
 
 public class FacebookManagerTests : ManagerTest<FacebookManager>
@@ -31,10 +30,7 @@ public class FacebookManagerTests : ManagerTest<FacebookManager>
         Assert.Equal(new[] { "requestFailedEvent: expired", "requestFailedEvent: Couldn't retrieve user info..." }, Events);
 
         // The service sends month-first birthdays, which a day-first device must read the same.
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-        Send("requestUserData", """{"birthday":"05/17/1990"}""");
-        CultureInfo.CurrentCulture = culture;
+        SendInCulture("en-GB", "requestUserData", """{"birthday":"05/17/1990"}""");
         Assert.Equal(new DateTime(1990, 5, 17), User.Birthday);
     }
 

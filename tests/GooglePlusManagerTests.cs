@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Xunit;
 
 public class GooglePlusManagerTests : ManagerTest<GooglePlusManager>
@@ -37,10 +36,7 @@ public class GooglePlusManagerTests : ManagerTest<GooglePlusManager>
         Assert.Equal(new[] { "requestFailedEvent: expired", "requestFailedEvent: Couldn't retrieve user info...", "requestFailedEvent: Couldn't retrieve user friends list..." }, Events);
 
         // A month-first birthday reads the same on a day-first device.
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-        Send("OnRetrieveUserInfo", """{"birthday":"05/17/1990"}""");
-        CultureInfo.CurrentCulture = culture;
+        SendInCulture("en-GB", "OnRetrieveUserInfo", """{"birthday":"05/17/1990"}""");
         Assert.Equal(new DateTime(1990, 5, 17), User.Birthday);
     }
 }

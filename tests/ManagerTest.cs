@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -42,6 +43,23 @@ public abstract class ManagerTest<T> : IDisposable where T : new()
     protected void Send(string method, params object[] args)
     {
         typeof(T).GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Manager, args);
+    }
+
+    /// <summary>
+    /// Sends as Send does, on a device set to the given culture, and puts the culture back after.
+    /// </summary>
+    protected void SendInCulture(string culture, string method, params object[] args)
+    {
+        CultureInfo current = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try
+        {
+            Send(method, args);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = current;
+        }
     }
 
     protected string[] PluginCalls(string plugin)
